@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text;
 
-using DRADEVIO.OpenApiSDK;
 using DRADEVIO.OpenApiSDK.Inner.Base;
 using DRADEVIO.OpenApiSDK.Inner.Impl;
 using Xunit;

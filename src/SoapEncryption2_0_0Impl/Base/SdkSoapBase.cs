@@ -20,7 +20,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Base
         /// <returns>処理結果 (Result)</returns>
         public int Execute(string cmd, object[] objIn, object[] objOut)
         {
-            MethodInfo handler = GetType().GetMethod(cmd ?? "", BindingFlags.Instance | BindingFlags.NonPublic,
+            MethodInfo handler = GetType().GetMethod(cmd, BindingFlags.Instance | BindingFlags.NonPublic,
                                                      null, new Type[] { typeof(string), typeof(object[]), typeof(object[]) }, null);
             if (handler == null)
             {
