@@ -277,7 +277,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 }
 
                 //復号化対象データ取得
-                sDecryptDataIn decryptData = GetsDecryptDataIn(objIn);
+                sDecryptDataIn decryptData = GetDecryptDataIn(objIn);
 
                 // Key長チェック
                 if (decryptData.Key.Length != 8)
@@ -320,7 +320,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 }
 
                 //復号化対象データ取得
-                sDecryptDataIn decryptData = GetsDecryptDataIn(objIn);
+                sDecryptDataIn decryptData = GetDecryptDataIn(objIn);
 
                 // Key長チェック
                 if (decryptData.Key.Length != 8)
@@ -369,7 +369,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 }
 
                 //復号化対象データ取得
-                sDecryptDataIn decryptData = GetsDecryptDataIn(objIn);
+                sDecryptDataIn decryptData = GetDecryptDataIn(objIn);
 
                 // 復号処理開始
                 Rijndael rijndael = new RijndaelManaged();
@@ -410,7 +410,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
         /// </summary>
         /// <param name="objIn">[IN] 解読情報用OUT引き数データ(SOAPﾒｯｾｰｼﾞ)</param>
         /// <returns>解読対象データ</returns>
-        private sDecryptDataIn GetsDecryptDataIn(object[] objIn)
+        private sDecryptDataIn GetDecryptDataIn(object[] objIn)
         {
             try
             {
