@@ -223,15 +223,15 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 // 暗号化用対象データ取得 
                 Assembly rootAsm = Assembly.GetAssembly(objIn[0].GetType());
 
-                encryptData.Keylength = (int)SetStructData(rootAsm, objIn[0], "cEncryptIPData.Keylength");
+                encryptData.Keylength = (int)GetStructData(rootAsm, objIn[0], "cEncryptIPData.Keylength");
 
-                encryptData.Key = (byte[])SetStructData(rootAsm, objIn[0], "cEncryptIPData.Key");
+                encryptData.Key = (byte[])GetStructData(rootAsm, objIn[0], "cEncryptIPData.Key");
 
-                encryptData.Blocklength = (int)SetStructData(rootAsm, objIn[0], "cEncryptIPData.Blocklength");
+                encryptData.Blocklength = (int)GetStructData(rootAsm, objIn[0], "cEncryptIPData.Blocklength");
 
-                encryptData.Srclength = (int)SetStructData(rootAsm, objIn[0], "cEncryptIPData.Srclength");
+                encryptData.Srclength = (int)GetStructData(rootAsm, objIn[0], "cEncryptIPData.Srclength");
 
-                encryptData.Source = (byte[])SetStructData(rootAsm, objIn[0], "cEncryptIPData.Source");
+                encryptData.Source = (byte[])GetStructData(rootAsm, objIn[0], "cEncryptIPData.Source");
 
                 // Key長チェック
                 if (encryptData.Key.Length != encryptData.Keylength)
@@ -419,15 +419,15 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 Assembly rootAsm = Assembly.GetAssembly(objIn[0].GetType());
 
 
-                decryptData.Keylength = (int)SetStructData(rootAsm, objIn[0], "cDecryptIPData.Keylength");
+                decryptData.Keylength = (int)GetStructData(rootAsm, objIn[0], "cDecryptIPData.Keylength");
 
-                decryptData.Key = (byte[])SetStructData(rootAsm, objIn[0], "cDecryptIPData.Key");
+                decryptData.Key = (byte[])GetStructData(rootAsm, objIn[0], "cDecryptIPData.Key");
 
-                decryptData.Blocklength = (int)SetStructData(rootAsm, objIn[0], "cDecryptIPData.Blocklength");
+                decryptData.Blocklength = (int)GetStructData(rootAsm, objIn[0], "cDecryptIPData.Blocklength");
 
-                decryptData.Dstlength = (int)SetStructData(rootAsm, objIn[0], "cDecryptIPData.Dstlength");
+                decryptData.Dstlength = (int)GetStructData(rootAsm, objIn[0], "cDecryptIPData.Dstlength");
 
-                decryptData.Destination = (byte[])SetStructData(rootAsm, objIn[0], "cDecryptIPData.Destination");
+                decryptData.Destination = (byte[])GetStructData(rootAsm, objIn[0], "cDecryptIPData.Destination");
 
                 // Key長チェック
                 if (decryptData.Key.Length != decryptData.Keylength)
@@ -462,7 +462,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
         /// <param name="parentObj">変数を含んでいる親オブジェクト</param>
         /// <param name="mem">構造体名.メンバ変数名</param>
         /// <returns>取得した値</returns>
-        private object SetStructData(Assembly rootAsm,object parentObj,string mem)
+        private object GetStructData(Assembly rootAsm,object parentObj,string mem)
         {
             object outValue = null;
 
