@@ -287,12 +287,12 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                     throw new SoapException( SoapException.ErrorCode.ERR_PARA, null);
                 }
 
-                byte[] dectdata;
-                DesDecrypt(decryptData.Key, decryptData.Destination, out dectdata);
+                byte[] decdata;
+                DesDecrypt(decryptData.Key, decryptData.Destination, out decdata);
 
                 // 復号化したデータを戻す
-                objOut[0] = dectdata.Length;
-                objOut[1] = dectdata.Clone();
+                objOut[0] = decdata.Length;
+                objOut[1] = decdata.Clone();
             }
             catch (Exception ex)
             {
@@ -388,8 +388,8 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 //暗号化アルゴリズムの BlockSize プロパティを decryptData.Blocklength に設定する。
                 rijndael.BlockSize = decryptData.Blocklength;
 
-                ICryptoTransform decActor = rijndael.CreateDecryptor(decryptData.Key, clearVector);
-                byte[] decdata = decActor.TransformFinalBlock(decryptData.Destination, 0, decryptData.Dstlength);
+                ICryptoTransform decryptor = rijndael.CreateDecryptor(decryptData.Key, clearVector);
+                byte[] decdata = decryptor.TransformFinalBlock(decryptData.Destination, 0, decryptData.Dstlength);
 
 
                 // 復号化したデータを戻す
