@@ -51,13 +51,13 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
         #endregion
 
 
-        readonly byte[] clearVecter128 = { 0x76, 0xB6, 0x2F, 0x8C, 
+        readonly byte[] clearVector128 = { 0x76, 0xB6, 0x2F, 0x8C, 
                                              0x0B, 0xBD, 0x99, 0x21, 
                                              0x98, 0xD7, 0x8B, 0xEB, 
                                              0xC2, 0xAC, 0xB2, 0x08 
                                          };
 
-        readonly byte[] clearVecter192 = { 0xA4, 0x02, 0x4C, 0x82,
+        readonly byte[] clearVector192 = { 0xA4, 0x02, 0x4C, 0x82,
                                              0xF7, 0xB5, 0xEE, 0x51,
                                              0x95, 0x8A, 0x66, 0x23,
                                              0x3A, 0xAB, 0x72, 0x35,
@@ -65,7 +65,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                                              0x90, 0x20, 0x37, 0x34 
                                          };
 
-        readonly byte[] clearVecter256 = { 0xBE, 0x20, 0x52, 0x04, 
+        readonly byte[] clearVector256 = { 0xBE, 0x20, 0x52, 0x04, 
                                              0x32, 0x1C, 0xCD, 0x60, 
                                              0x1F, 0xD0, 0x08, 0x97, 
                                              0x9B, 0x14, 0x26, 0x2B,
@@ -612,22 +612,22 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
         }
         private byte[] GetIV(int Blocklength)
         {
-            byte[] ref_clearVector;
+            byte[] clearVector;
 
             try
             {
                 switch (Blocklength)
                 {
                     case 128:
-                        ref_clearVector = clearVecter128;
+                        clearVector = clearVector128;
                         break;
 
                     case 192:
-                        ref_clearVector = clearVecter192;
+                        clearVector = clearVector192;
                         break;
 
                     case 256:
-                        ref_clearVector = clearVecter256;
+                        clearVector = clearVector256;
                         break;
 
                     default:
@@ -643,7 +643,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
                 throw;
             }
 
-            return ref_clearVector;
+            return clearVector;
 
         }
        
