@@ -37,7 +37,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Impl
         }
 
 
-        #region DLLインポS(WINDOWS)
+        #region DLLインポート(WINDOWS)
         [DllImport("KMENC.dll", CharSet = CharSet.Ansi, SetLastError = false, ExactSpelling = false, CallingConvention = CallingConvention.Winapi, PreserveSig = true)]
         public static extern bool KMDesEncrypt(byte[] lpKey,
                                             [In,Out] byte[] lpData,
